@@ -70,21 +70,23 @@ namespace RemoteAppServer
         private void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            // ProgramLogin returns 0, not 1, when the connection itself fails, so this check does
-            // not catch that case, and the retry that follows runs on the new channel anyway.
+            // ProgramLogin returns 0 with the error text when the connection itself fails, so the
+            // text is checked too.
             int result = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
-            if (result == 1)
+            if (result == 1 || !String.IsNullOrEmpty(g_Txterror))
                 throw new COMException(g_Txterror);
         }
         
         /// <summary>
-        /// Replaces the channel without closing the previous one. The values are stored first so a
-        /// later reconnect uses the same endpoint.
+        /// Aborts the previous channel and replaces it. The values are stored first so a later
+        /// reconnect uses the same endpoint.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((IClientChannel)com).Abort();
             this.com = new ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
         }
         #endregion
@@ -92,8 +94,9 @@ namespace RemoteAppServer
         #region APPLY UPDATES
         /// <summary>
         /// Returns DBNull instead of null so the COM caller receives an empty variant. Connection
-        /// and timeout errors get one reconnect and retry, and an error during that retry escapes
-        /// as a WCF exception, not a COMException.
+        /// errors get one reconnect and retry, and an error during that retry escapes as a WCF
+        /// exception, not a COMException. A timeout reconnects but is reported, not retried, since
+        /// the server may still apply the updates.
         /// </summary>
         public Object AS_ApplyUpdates(string ProviderName, Object Delta, int MaxErrors, out int ErrorCount, ref Object OwnerData)
         {
@@ -121,10 +124,7 @@ namespace RemoteAppServer
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                Object resultObj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (resultObj == null)
-                    return DBNull.Value;
-                return resultObj;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -558,8 +558,9 @@ namespace RemoteAppServer
 
 
         /// <summary>
-        /// Retries once after either a connection error or a timeout. Because the statement is
-        /// resent, a statement that had already run on the server before the failure may run twice.
+        /// Retries once after a connection error. Because the statement is resent, a statement that
+        /// had already run on the server before the failure may run twice. A timeout reconnects but
+        /// is reported, not retried, since the statement may still run on the server.
         /// </summary>
         public int EjecutarSQL(Object pDataIN, out Object pDataOUT, out string pStError)
         {
@@ -589,10 +590,7 @@ namespace RemoteAppServer
             catch (TimeoutException ex)
             {
                 InicializaServer();
-				lDataSQL = (Object[])pDataIN;
-                lResultado = com.EjecutarSQL(lDataSQL, out pDataOUTWCF, out pStError);
-                pDataOUT = pDataOUTWCF;
-                return lResultado;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

@@ -142,10 +142,13 @@ public class AppServerProxyTests : IDisposable
         object parameters = DBNull.Value;
         Login();
         Restart();
+        // Mono reports the lost session as a timeout, after which updates and SQL are not resent.
+        Assert.Throws<COMException>(() => proxy.AS_ApplyUpdates("Reconnect", "r1", -1, out errors, ref owner));
         Assert.Equal(DBNull.Value, proxy.AS_ApplyUpdates("Reconnect", "r1", -1, out errors, ref owner));
         Restart();
         Assert.Equal("{\"r1\"}", proxy.AS_GetRecords("Reconnect", -1, out recsOut, 0, null, ref parameters, ref owner));
         Restart();
+        Assert.Throws<COMException>(() => proxy.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
         Assert.Equal(1, proxy.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
         Restart();
         COMException e = Assert.Throws<COMException>(() => proxy.AS_DataRequest("P", DBNull.Value));

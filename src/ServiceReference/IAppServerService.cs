@@ -29,10 +29,10 @@ namespace RemoteAppServer.ServiceReference {
         object AS_DataRequest(string ProviderName, object[] Data);
         
         /// <summary>
-        /// Has no known-type attribute, so the result must deserialize without nested-array
-        /// support.
+        /// The provider names come back as an array inside the untyped result.
         /// </summary>
         [global::System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmTgrucWCF/AS_GetProviderNames", ReplyAction="http://kactus/IKNmTgrucWCF/AS_GetProviderNamesResponse")]
+        [global::System.ServiceModel.ServiceKnownType(typeof(object[]))]
         object AS_GetProviderNames();
         
         [global::System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKNmTgrucWCF/AS_GetParams", ReplyAction="http://kactus/IKNmTgrucWCF/AS_GetParamsResponse")]
