@@ -14,8 +14,6 @@ namespace AppServer
     {
         static readonly Dictionary<string, List<object>> Records = new Dictionary<string, List<object>>();
         string user;
-        object[] company;
-        string salidas;
 
         static void Main(string[] args)
         {
@@ -127,8 +125,7 @@ namespace AppServer
 
         public void ActualizarSalidas(string pStCodProg)
         {
-            salidas = pStCodProg;
-            Call("ActualizarSalidas", salidas);
+            Call("ActualizarSalidas", pStCodProg);
         }
 
         public void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object[] pDataOUT)
@@ -145,8 +142,7 @@ namespace AppServer
 
         public void AsignaEmpresa(object[] pDataIN)
         {
-            company = pDataIN;
-            Call("AsignaEmpresa", (object)company);
+            Call("AsignaEmpresa", (object)pDataIN);
         }
 
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
