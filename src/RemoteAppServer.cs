@@ -15,7 +15,7 @@ namespace RemoteAppServer
     [Guid("42FE58D5-15EA-469F-A8E5-39A850BCF8BB")]
     public interface IAppServerProxy
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -51,8 +51,8 @@ namespace RemoteAppServer
         Object g_data_in;
         Object g_data_out;
         String g_Txterror;
-        String g_valueA;
-        String g_valueB;
+        String g_host;
+        String g_port;
 
         public AppServerProxy()
         {
@@ -69,7 +69,7 @@ namespace RemoteAppServer
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // ProgramLogin returns 0 with the error text when the connection itself fails, so the
             // text is checked too.
             int result = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
@@ -81,13 +81,13 @@ namespace RemoteAppServer
         /// Aborts the previous channel and replaces it. The values are stored first so a later
         /// reconnect uses the same endpoint.
         /// </summary>
-        public void Set_Appserver(String valueA, String valueB)
+        public void Set_Appserver(String host, String port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null)
                 ((IClientChannel)com).Abort();
-            this.com = new ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
+            this.com = new ServiceWrapper<IAppServerService>(host, port).Channel;
         }
         #endregion
 
