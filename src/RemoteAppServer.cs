@@ -533,10 +533,8 @@ namespace RemoteAppServer
         {
             try
             {
-                // The array goes to the server unchanged; the local name is reused from GenerarRMT
-                // and says nothing of what this call does.
-                Object[] larrDatosGenerarRMT = (Object[])pDataIN;
-                com.AsignaEmpresa(larrDatosGenerarRMT);
+                Object[] larrDatosAsignaEmpresa = (Object[])pDataIN;
+                com.AsignaEmpresa(larrDatosAsignaEmpresa);
             }
             catch (FaultException ex)
             {
