@@ -508,8 +508,7 @@ namespace RemoteAppServer
             try
             {
                 Object[] larrDatosGenerarRMT = (Object[])pDataIN;
-                int lresult = com.GenerarRMT(larrDatosGenerarRMT);
-                return lresult;
+                return com.GenerarRMT(larrDatosGenerarRMT);
             }
             catch (FaultException ex)
             {
